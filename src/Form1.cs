@@ -3,6 +3,7 @@ using System.Runtime.CompilerServices;
 using System.Drawing;
 using System.Windows.Forms;
 using System.IO;
+using System.IO.Ports;
 using System.Diagnostics;
 using System.Threading;
 using StringTable;
@@ -11,6 +12,19 @@ namespace VFD_Setup
 {
     public partial class Form1 : Form
     {
+        private int baudRateCode, currentStep, lastStep, sequenceState, retryCount, readOffset, writeOffset, errorCount, progressValue;
+        private int[] channelMapA, channelMapB, channelMapC, selectedGroupA, selectedGroupB, valueBufferA, valueBufferB;
+        private string textCacheA, textCacheB, textCacheC, textCacheD, textCacheE, currentFilePath, lastResponse, lastCommand, lastError;
+        private string[] comboItemsDefault, commandListShort, commandListFull, activeComboItems, commandLines, portNames, portIds, portDescriptors;
+        private bool isSequenceRunning, isConnected, isLoadingFile, isReady, isAborted, isEnabledMode, stopRequested, isDirty, isAdvancedMode;
+        private bool[] flagTable;
+        private byte[] bufferSmall, bufferLarge;
+        private Bitmap previewBitmap;
+        private Graphics previewGraphics;
+        private PortProber activePort;
+        private TextBox[] textBoxesGroupA, textBoxesGroupB;
+        private object pendingTask, pendingGroup, pendingChannel, pendingValue;
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         public  Form1(string value = "")
         {
@@ -336,7 +350,7 @@ namespace VFD_Setup
                 // detaches the handler; it does nothing if none is attached.
                 KeyDown -= new KeyEventHandler(this.HandleKeyShortcut);
                 mainPanel.Location = new Point(5, 0xa);
-                activeComboItems = commandListFull;
+                activeComboItems = commandListShort;
                 commandComboBox.Items.Clear();
                 commandComboBox.Items.AddRange(activeComboItems);
             }
@@ -459,6 +473,171 @@ namespace VFD_Setup
             }
             // If no port answers, index 0 stays selected.
             portComboBox.SelectedIndex = portIndex;
+        }
+
+        private void ApplyMode(bool advanced)
+        {
+            isAdvancedMode = advanced;
+            RDmodeset();
+        }
+        private void OnDeviceChanged(object sender, EventArgs e)
+        {
+            deviceCaption.Text = deviceComboBox.SelectedItem.ToString();
+        }
+        private void ShowPage(int page)
+        {
+            Control[] pages = new Control[] { pageA, pageB, comboPanel, imagePage };
+            for (int i = 0; i < pages.Length; i++)
+                pages[i].Visible = i == page;
+        }
+        private void OnPageButtonClick(object sender, EventArgs e)
+        {
+            ShowPage((int)((Control)sender).Tag);
+        }
+        private void OnImageButtonClick(object sender, EventArgs e)
+        {
+            ShowPage(3);
+        }
+        // Value i of the 60: the 20 A boxes, then the 40 B boxes.
+        private TextBox SettingBox(int i)
+        {
+            return i < textBoxesGroupA.Length ? textBoxesGroupA[i] : textBoxesGroupB[i - textBoxesGroupA.Length];
+        }
+        // settings is the header, then the 60 values separated by ','; no box changes unless all 60 are there.
+        private bool LoadSettings(string settings, string header)
+        {
+            if (!settings.StartsWith(header))
+                return false;
+            string[] values = settings.Substring(header.Length).Trim().Split(',');
+            if (values.Length != 60)
+                return false;
+            for (int i = 0; i < values.Length; i++)
+                SettingBox(i).Text = values[i];
+            return true;
+        }
+        private string SaveSettings()
+        {
+            string[] values = new string[60];
+            for (int i = 0; i < values.Length; i++)
+                values[i] = SettingBox(i).Text;
+            return string.Join(",", values);
+        }
+        // Shows the dialog for a settings file and gives the chosen path, or null.
+        private string AskSettingsPath(FileDialog dialog)
+        {
+            dialog.Filter = "*" + Strings.Get(1014) + "|*" + Strings.Get(1014);
+            return dialog.ShowDialog() == DialogResult.OK ? dialog.FileName : null;
+        }
+        private void OnLoadClick(object sender, EventArgs e)
+        {
+            string path = AskSettingsPath(new OpenFileDialog());
+            if (path != null)
+                HandleFileDrop(sender, new DragEventArgs(new DataObject(DataFormats.FileDrop, new string[] { path }), 0, 0, 0, DragDropEffects.All, DragDropEffects.All));
+        }
+        private void OnSaveClick(object sender, EventArgs e)
+        {
+            if (currentFilePath == string.Empty)
+                currentFilePath = AskSettingsPath(new SaveFileDialog()) ?? string.Empty;
+            if (currentFilePath != string.Empty)
+                File.WriteAllText(currentFilePath, SaveSettings());
+        }
+        private void OnNextClick(object sender, EventArgs e)
+        {
+            stopRequested = false;
+            RunCommandSequence();
+        }
+        private void OnExitClick(object sender, EventArgs e)
+        {
+            stopRequested = true;
+            RemoveGeneratedButtons();
+        }
+        private void OnFormLoad(object sender, EventArgs e)
+        {
+            portIds = SerialPort.GetPortNames();
+            portNames = portDescriptors = portIds;
+            portComboBox.Items.AddRange(portNames);
+            if (portNames.Length > 0)
+                portComboBox.SelectedIndex = 0;
+            PopulateGroupBox(comboPanel);
+        }
+        private void OnAutoPortChanged(object sender, EventArgs e)
+        {
+            portComboBox.Enabled = !autoPortCheckBox.Checked;
+            if (autoPortCheckBox.Checked)
+                DetectComPort();
+        }
+        // Sends one request to the module on the selected port. The reply must be "OK", or, when a header is
+        // given, the header and the 60 values, which the boxes then take; any other reply or error is shown.
+        private void DeviceCommand(string request, string header = null)
+        {
+            AllEnabled(false);
+            string reply;
+            activePort = new PortProber();
+            try
+            {
+                activePort.Open(portIds[portComboBox.SelectedIndex], 9600);
+                reply = activePort.Request(request);
+            }
+            catch (Exception ex)
+            {
+                reply = ex.Message;
+            }
+            finally
+            {
+                activePort.Close();
+            }
+            if (header == null ? reply != "OK" : !LoadSettings(reply, header))
+                MessageBox.Show(reply);
+            AllEnabled(true);
+        }
+        private void OnCommandGClick(object sender, EventArgs e)
+        {
+            DeviceCommand("G", "G");
+        }
+        private void OnCommandFClick(object sender, EventArgs e)
+        {
+            DeviceCommand("F", "F");
+        }
+        private void OnCommandSClick(object sender, EventArgs e)
+        {
+            DeviceCommand("S" + SaveSettings());
+        }
+        private void OnCommandCClick(object sender, EventArgs e)
+        {
+            DeviceCommand("C" + commandComboBox.SelectedIndex);
+        }
+        private void ActionButton_Click(object sender, EventArgs e)
+        {
+            string[] indices = new string[5];
+            foreach (Control control in comboPanel.Controls)
+                if (control is ComboBox)
+                    indices[(int)control.Tag] = ((ComboBox)control).SelectedIndex.ToString();
+            DeviceCommand("O" + string.Join(",", indices));
+        }
+        // Scales the image file to 320x32 in the preview and sends it as 1280 bytes, one bit a pixel, lit where bright.
+        private void OnCommandIClick(object sender, EventArgs e)
+        {
+            Image image;
+            try
+            {
+                image = Image.FromFile(imagePathTextBox.Text);
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message);
+                return;
+            }
+            previewGraphics = previewGraphics ?? Graphics.FromImage(previewBitmap);
+            previewGraphics.Clear(Color.Black);
+            previewGraphics.DrawImage(image, 0, 0, 320, 32);
+            image.Dispose();
+            Array.Clear(bufferSmall, 0, bufferSmall.Length);
+            for (int y = 0; y < 32; y++)
+                for (int x = 0; x < 320; x++)
+                    if (previewBitmap.GetPixel(x, y).GetBrightness() >= 0.5f)
+                        bufferSmall[(y * 320 + x) / 8] |= (byte)(0x80 >> (x % 8));
+            toolControl.Refresh();
+            DeviceCommand("I" + BitConverter.ToString(bufferSmall).Replace("-", ""));
         }
     }
 }
