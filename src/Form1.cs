@@ -624,7 +624,7 @@ namespace VFD_Setup
             }
             catch (Exception ex)
             {
-                MessageBox.Show(ex.Message);
+                MessageBox.Show(ex.GetType().Name + ": " + ex.Message);
                 return;
             }
             previewGraphics = previewGraphics ?? Graphics.FromImage(previewBitmap);
