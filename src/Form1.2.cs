@@ -1,5 +1,6 @@
 using System.Drawing;
 using System.IO.Ports;
+using System.Linq;
 using System.Management;
 using System.Runtime.CompilerServices;
 using System.Windows.Forms;
@@ -13,7 +14,15 @@ namespace VFD_Setup
 		{
 			// Layout is held until every control has been added.
 			e.SuspendLayout();
+			// Boxes from an earlier fill are disposed with their fonts; the Write IO button is kept.
+			foreach (ComboBox old in e.Controls.OfType<ComboBox>().ToArray())
+			{
+				old.Dispose();
+				old.Font.Dispose();
+			}
 			e.Controls.Clear();
+			// Detached first, so a second fill leaves one handler on the button.
+			this.ActionButton.Click -= this.ActionButton_Click;
 			this.ActionButton.Click += this.ActionButton_Click;
 			e.Controls.Add(this.ActionButton);
 			int columnOffset = 0;

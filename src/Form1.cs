@@ -257,7 +257,7 @@ namespace VFD_Setup
                     stopRequested = false;
                     // Lines are never empty because the split drops empty entries, so [0] exists.
                     // A 'B' line shorter than three characters throws at [2], and the outer catch
-                    // then ends the whole sequence without the completion message.
+                    // then ends the whole sequence and shows the error instead of the completion message.
                     char command = commandLines[i][0];
                     switch (command)
                     {
@@ -289,8 +289,9 @@ namespace VFD_Setup
                 GC.Collect();
                 MessageBox.Show(Strings.Get(1116));
             }
-            catch
+            catch (Exception ex)
             {
+                MessageBox.Show(ex.Message);
             }
             finally
             {
@@ -446,7 +447,7 @@ namespace VFD_Setup
                 {
                     try
                     {
-                        if (portNames[i][portNames[i].Length - 1] == 7)
+                        if (portNames[i][portNames[i].Length - 1] == '7')
                         {
                             continue;
                         }

@@ -85,7 +85,7 @@ public class WindowTests : FormTest
         Assert.Equal(new[] { Strings.Get(1116) }, Messages(() => Call("OnNextClick", null, null)));
 
         Drop("bad" + Strings.Get(1052), "P:10" + sep + "P:x");
-        Assert.Empty(Messages(() => Call("OnNextClick", null, null)));
+        Assert.NotEqual(Strings.Get(1116), Assert.Single(Messages(() => Call("OnNextClick", null, null))));
 
         Call("OnExitClick", null, null);
         Assert.Empty(form.Controls.Find(Strings.Get(1064), true));
@@ -97,5 +97,12 @@ public class WindowTests : FormTest
         Control.ControlCollection io = Get<GroupBox>("comboPanel").Controls;
         Assert.Contains(Get<Button>("ActionButton"), io.Cast<Control>());
         Assert.Equal(Enumerable.Range(0, 5).Select(i => "VFD_P0_IO_" + i), io.OfType<ComboBox>().Select(box => box.Name));
+
+        // Filled again, the panel holds the same controls and Write IO still sends once a click.
+        Call("PopulateGroupBox", Get<GroupBox>("comboPanel"));
+        Assert.Equal(6, io.Count);
+        Get<Button>("toolButtonC").PerformClick();
+        Get<ComboBox>("portComboBox").SelectedIndex = -1;
+        Assert.Single(Messages(() => Get<Button>("ActionButton").PerformClick()));
     }
 }
