@@ -10,21 +10,21 @@ namespace VFD_Setup
 	public partial class Form1 : Form
 	{
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		private void PopulateGroupBox(GroupBox e)
+		private void PopulateGroupBox(GroupBox groupBox)
 		{
 			// Layout is held until every control has been added.
-			e.SuspendLayout();
+			groupBox.SuspendLayout();
 			// Boxes from an earlier fill are disposed with their fonts; the Write IO button is kept.
-			foreach (ComboBox old in e.Controls.OfType<ComboBox>().ToArray())
+			foreach (ComboBox old in groupBox.Controls.OfType<ComboBox>().ToArray())
 			{
 				old.Dispose();
 				old.Font.Dispose();
 			}
-			e.Controls.Clear();
+			groupBox.Controls.Clear();
 			// Detached first, so a second fill leaves one handler on the button.
 			this.ActionButton.Click -= this.ActionButton_Click;
 			this.ActionButton.Click += this.ActionButton_Click;
-			e.Controls.Add(this.ActionButton);
+			groupBox.Controls.Add(this.ActionButton);
 			int columnOffset = 0;
 			int rowOffset = 0;
 			for (int i = 0; i < 5; i++)
@@ -95,9 +95,9 @@ namespace VFD_Setup
 				comboBox.Tag = i;
 				// Box i starts on item i ("[i] P0.0i"), so the list needs more than i items.
 				comboBox.SelectedIndex = i;
-				e.Controls.Add(comboBox);
+				groupBox.Controls.Add(comboBox);
 			}
-			e.ResumeLayout();
+			groupBox.ResumeLayout();
 		}
 	}
 }

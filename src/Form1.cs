@@ -40,7 +40,7 @@ namespace VFD_Setup
             valueBufferA = new int[8];
             valueBufferB = new int[8];
             // activeComboItems is non-null before InitializeComponent and ApplyMode run.
-            LelObEW4syInit();
+            InitActiveComboItems();
             textCacheA = string.Empty;
             textCacheB = string.Empty;
             textCacheC = string.Empty;
@@ -95,13 +95,13 @@ namespace VFD_Setup
                 cfgDropdown.Items.AddRange(new object[] { Strings.Get(264), Strings.Get(280), Strings.Get(300), Strings.Get(316), Strings.Get(332), Strings.Get(348), Strings.Get(364), Strings.Get(380), Strings.Get(396), Strings.Get(412), Strings.Get(428), Strings.Get(448), Strings.Get(466), Strings.Get(482), Strings.Get(498), Strings.Get(514), Strings.Get(530), Strings.Get(550), Strings.Get(570), Strings.Get(586), Strings.Get(602), Strings.Get(618), Strings.Get(634), Strings.Get(650), Strings.Get(666), Strings.Get(682), Strings.Get(702), Strings.Get(722), Strings.Get(738), Strings.Get(754), Strings.Get(770), Strings.Get(788), Strings.Get(806), Strings.Get(824), Strings.Get(842), Strings.Get(860), Strings.Get(878), Strings.Get(896), Strings.Get(914), Strings.Get(932) });
                 // Rows are 30 px apart starting at y = 20. Index 4 would land at y = 140 > 130, so
                 // it wraps to x = 350, y = 20 as the first row of a second column.
-                int indexer = comboIndex * 30;
-                if ((20 + indexer) > 130)
+                int rowOffset = comboIndex * 30;
+                if ((20 + rowOffset) > 130)
                 {
-                    indexer = 0;
+                    rowOffset = 0;
                     columnOffset += 120;
                 }
-                cfgDropdown.Location = new Point(230 + columnOffset, 20 + indexer);
+                cfgDropdown.Location = new Point(230 + columnOffset, 20 + rowOffset);
                 cfgDropdown.Margin = new Padding(6);
                 // The appended index keeps each dropdown name unique, and Tag holds the same
                 // index.
@@ -137,7 +137,7 @@ namespace VFD_Setup
             this.AllowDrop = true;
         }
 
-        private void LelObEW4syInit()
+        private void InitActiveComboItems()
         {
             activeComboItems = new string[0];
         }
@@ -161,33 +161,33 @@ namespace VFD_Setup
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void HandleFileDrop(object sender, DragEventArgs e)
         {
-            string[] file = (string[])e.Data.GetData(DataFormats.FileDrop);
-            for (int i = 0; i < file.Length; i++)
+            string[] files = (string[])e.Data.GetData(DataFormats.FileDrop);
+            for (int i = 0; i < files.Length; i++)
             {
-                string ext = file[i];
+                string path = files[i];
                 // EndsWith is case-sensitive here, so an extension with different casing matches
                 // no branch and the file is ignored.
-                if ((ext.EndsWith(Strings.Get(986)) || ext.EndsWith(Strings.Get(998))))
+                if ((path.EndsWith(Strings.Get(986)) || path.EndsWith(Strings.Get(998))))
                 {
                     // The image button handler runs first, then the dropped path is written into
                     // the path box.
                     OnImageButtonClick(imageButton, null);
-                    imagePathTextBox.Text = ext;
+                    imagePathTextBox.Text = path;
                 }
-                else if (ext.EndsWith(Strings.Get(1014)))
+                else if (path.EndsWith(Strings.Get(1014)))
                 {
                     // Controls are disabled while the settings file is read and parsed, and
                     // re-enabled afterwards.
                     AllEnabled(false);
                     isSequenceRunning = false;
-                    string fileContents = System.IO.File.ReadAllText(ext);
+                    string fileContents = System.IO.File.ReadAllText(path);
                     if (!LoadSettings(fileContents, ""))
                         System.Windows.Forms.MessageBox.Show(Strings.Get(1026));
-                    currentFilePath = ext;
+                    currentFilePath = path;
                     AllEnabled(true);
                 }
                 else
-                    if (ext.EndsWith(Strings.Get(1052)))
+                    if (path.EndsWith(Strings.Get(1052)))
                 {
                     // Both overlay buttons get the Strings.Get(1064) name, which is how
                     // RemoveGeneratedButtons and RunCommandSequence locate them later.
@@ -209,7 +209,7 @@ namespace VFD_Setup
                     exitButton.Click += new EventHandler(this.OnExitClick);
                     Controls.Add(exitButton);
                     exitButton.BringToFront();
-                    string fileContents = System.IO.File.ReadAllText(ext);
+                    string fileContents = System.IO.File.ReadAllText(path);
                     string[] separator = new string[] { Strings.Get(1108) };
                     // Only the split commands are stored here; the sequence runs later from the
                     // overlay button's click handler.
@@ -442,7 +442,7 @@ namespace VFD_Setup
             // through to probing.
             if (portIndex == 0)
             {
-                PortProber lnet = new PortProber();
+                PortProber prober = new PortProber();
                 for (int i = 0; i < portIds.Length; i++)
                 {
                     try
@@ -453,8 +453,8 @@ namespace VFD_Setup
                         }
                         // Each candidate port is tried at 9600 baud; the first one whose Probe
                         // succeeds is selected.
-                        lnet.Open(portIds[i], 9600);
-                        if (lnet.Probe())
+                        prober.Open(portIds[i], 9600);
+                        if (prober.Probe())
                         {
                             portIndex = i;
                             break;
@@ -468,7 +468,7 @@ namespace VFD_Setup
                         // The finally block runs on continue, break and exceptions alike, so every
                         // opened port is closed before the next is tried. A failing port is
                         // skipped without stopping the scan.
-                        lnet.Close();
+                        prober.Close();
                     }
                 }
             }
