@@ -11,10 +11,10 @@ namespace VFD_Setup
         private GroupBox comboPanel;
         private Label deviceCaption, advancedLabelA, advancedLabelB, advancedControlB, advancedControlC;
         private ComboBox deviceComboBox, portComboBox, commandComboBox, optionComboBoxA, optionComboBoxB, optionComboBoxC;
-        private CheckBox autoPortCheckBox, advancedCheckBoxA, advancedCheckBoxB;
-        private TextBox advancedTextBox, imagePathTextBox;
+        private CheckBox autoPortCheckBox, enableCheckBox, hideCheckBox;
+        private TextBox passwordTextBox, imagePathTextBox;
         private PictureBox toolControl;
-        private Button actionButtonA, actionButtonB, actionButtonC, actionButtonD, loadButton, imageButton, advancedButtonA, advancedButtonB, ActionButton;
+        private Button actionButtonA, actionButtonB, actionButtonC, actionButtonD, loadButton, imageButton, extractButton, advancedButtonB, ActionButton;
         private Button toolButtonA, toolButtonB, toolButtonC, toolButtonD;
         private TextBox textBoxA0, textBoxA1, textBoxA2, textBoxA3, textBoxA4, textBoxA5, textBoxA6, textBoxA7, textBoxA8, textBoxA9, textBoxA10, textBoxA11, textBoxA12, textBoxA13, textBoxA14, textBoxA15, textBoxA16, textBoxA17, textBoxA18, textBoxA19;
         private TextBox textBoxB0, textBoxB1, textBoxB2, textBoxB3, textBoxB4, textBoxB5, textBoxB6, textBoxB7, textBoxB8, textBoxB9, textBoxB10, textBoxB11, textBoxB12, textBoxB13, textBoxB14, textBoxB15, textBoxB16, textBoxB17, textBoxB18, textBoxB19, textBoxB20, textBoxB21, textBoxB22, textBoxB23, textBoxB24, textBoxB25, textBoxB26, textBoxB27, textBoxB28, textBoxB29, textBoxB30, textBoxB31, textBoxB32, textBoxB33, textBoxB34, textBoxB35, textBoxB36, textBoxB37, textBoxB38, textBoxB39;
@@ -46,10 +46,10 @@ namespace VFD_Setup
             advancedControlB = new Label { Location = new Point(280, 68), Size = new Size(80, 20) };
             advancedControlC = new Label { Location = new Point(370, 68), Size = new Size(80, 20) };
 
-            advancedCheckBoxA = new CheckBox { Text = "Enable", Location = new Point(10, 95), Size = new Size(70, 23) };
-            advancedCheckBoxB = new CheckBox { Text = "Hide", Location = new Point(85, 95), Size = new Size(60, 23) };
-            advancedTextBox = new TextBox { PasswordChar = '*', Location = new Point(150, 95), Size = new Size(110, 23) };
-            advancedButtonA = new Button { Text = "Extract", Location = new Point(270, 94), Size = new Size(75, 25) };
+            enableCheckBox = new CheckBox { Text = "Enable", Location = new Point(10, 95), Size = new Size(70, 23) };
+            hideCheckBox = new CheckBox { Text = "Hide", Location = new Point(85, 95), Size = new Size(60, 23) };
+            passwordTextBox = new TextBox { PasswordChar = '*', Location = new Point(150, 95), Size = new Size(110, 23) };
+            extractButton = new Button { Text = "Extract", Location = new Point(270, 94), Size = new Size(75, 25) };
             advancedButtonB = new Button { Text = "Save", Location = new Point(350, 94), Size = new Size(75, 25) };
             advancedButtonB.Click += OnSaveClick;
             advancedLabelB = new Label { Location = new Point(430, 98), Size = new Size(80, 20) };
@@ -98,8 +98,8 @@ namespace VFD_Setup
             textBoxB36 = ValueBox(pageB, 36, 8); textBoxB37 = ValueBox(pageB, 37, 8); textBoxB38 = ValueBox(pageB, 38, 8); textBoxB39 = ValueBox(pageB, 39, 8);
 
             mainPanel.Controls.AddRange(new Control[] { deviceCaption, advancedLabelA, deviceComboBox, portComboBox, autoPortCheckBox, commandComboBox, actionButtonC,
-                optionComboBoxA, optionComboBoxB, optionComboBoxC, advancedControlB, advancedControlC, advancedCheckBoxA, advancedCheckBoxB, advancedTextBox,
-                advancedButtonA, advancedButtonB, advancedLabelB, toolButtonA, toolButtonB, toolButtonC, imageButton, actionButtonA, actionButtonB, actionButtonD,
+                optionComboBoxA, optionComboBoxB, optionComboBoxC, advancedControlB, advancedControlC, enableCheckBox, hideCheckBox, passwordTextBox,
+                extractButton, advancedButtonB, advancedLabelB, toolButtonA, toolButtonB, toolButtonC, imageButton, actionButtonA, actionButtonB, actionButtonD,
                 loadButton, pageA, pageB, comboPanel, imagePage });
             Controls.Add(mainPanel);
             Controls.Add(advancedControlA);

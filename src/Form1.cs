@@ -161,10 +161,10 @@ namespace VFD_Setup
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void HandleFileDrop(object sender, DragEventArgs e)
         {
-            string[] files = (string[])e.Data.GetData(DataFormats.FileDrop);
-            for (int i = 0; i < files.Length; i++)
+            string[] file = (string[])e.Data.GetData(DataFormats.FileDrop);
+            for (int i = 0; i < file.Length; i++)
             {
-                string path = files[i];
+                string path = file[i];
                 // EndsWith is case-sensitive here, so an extension with different casing matches
                 // no branch and the file is ignored.
                 if ((path.EndsWith(Strings.Get(986)) || path.EndsWith(Strings.Get(998))))
@@ -326,11 +326,7 @@ namespace VFD_Setup
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public  void RDmodeset() {
-            CheckBox EnableButton = advancedCheckBoxA;
-            CheckBox HideButton = advancedCheckBoxB;
-            TextBox PasswordText = advancedTextBox;
-            Button ExtractButton = advancedButtonA;
-            EnableButton.Visible = HideButton.Visible = PasswordText.Visible = ExtractButton.Visible = advancedButtonB.Visible = isAdvancedMode;
+            enableCheckBox.Visible = hideCheckBox.Visible = passwordTextBox.Visible = extractButton.Visible = advancedButtonB.Visible = isAdvancedMode;
             advancedLabelA.Visible = deviceComboBox.Visible = advancedLabelB.Visible = advancedControlA.Visible = isAdvancedMode;
             optionComboBoxB.Visible = advancedControlB.Visible = isAdvancedMode;
             // KeyPreview lets the form see keys before the focused control, so shortcuts work only
@@ -371,31 +367,13 @@ namespace VFD_Setup
         [MethodImpl(MethodImplOptions.NoInlining)]
         public  void AllEnabled(bool state)
         {
-            // buttons
-            Button btn1 = actionButtonA;
-            Button btn2 = loadButton;
-            Button btn3 = actionButtonB;
-            Button btn4 = actionButtonC;
-            Button btn5 = actionButtonD;
-
-            // combo boxes
-            ComboBox cmb1 = commandComboBox;
-            ComboBox cmb2 = deviceComboBox;
-
-            btn1.Enabled = btn2.Enabled = btn3.Enabled = btn4.Enabled = btn5.Enabled = cmb2.Enabled = cmb1.Enabled = state;
+            // buttons and combo boxes
+            actionButtonA.Enabled = loadButton.Enabled = actionButtonB.Enabled = actionButtonC.Enabled = actionButtonD.Enabled = deviceComboBox.Enabled = commandComboBox.Enabled = state;
             // DoEvents lets the enable changes repaint before the following work runs on this
             // thread.
             Application.DoEvents();
 
-            Button ext1 = toolButtonA;
-            Button ext2 = toolButtonB;
-            Button ext3 = toolButtonC;
-            Button ext4 = imageButton;
-            Button ext5 = toolButtonD;
-            Button ext6 = advancedButtonB;
-            Button ext7 = advancedButtonA;
-
-            ext1.Enabled = ext2.Enabled = ext3.Enabled = ext4.Enabled = ext5.Enabled = ext6.Enabled = ext7.Enabled = toolControl.Enabled = state;
+            toolButtonA.Enabled = toolButtonB.Enabled = toolButtonC.Enabled = imageButton.Enabled = toolButtonD.Enabled = advancedButtonB.Enabled = extractButton.Enabled = toolControl.Enabled = state;
             Application.DoEvents();
 
             optionsMenuItem.Enabled = state;
@@ -407,11 +385,10 @@ namespace VFD_Setup
                 portComboBox.Enabled = state;
             }
 
-            ToolStripMenuItem chk = mainMenuItem;
             // The menu items are always enabled whatever state is passed, so the menu stays usable
             // during long operations.
             subMenuItem.Enabled = true;
-            chk.Enabled = true;
+            mainMenuItem.Enabled = true;
             Application.DoEvents();
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
