@@ -607,13 +607,13 @@ namespace VFD_Setup
             }
             previewGraphics = previewGraphics ?? Graphics.FromImage(previewBitmap);
             previewGraphics.Clear(Color.Black);
-            previewGraphics.DrawImage(image, 0, 0, 320, 32);
+            previewGraphics.DrawImage(image, 0, 0, previewBitmap.Width, previewBitmap.Height);
             image.Dispose();
             Array.Clear(bufferSmall, 0, bufferSmall.Length);
-            for (int y = 0; y < 32; y++)
-                for (int x = 0; x < 320; x++)
+            for (int y = 0; y < previewBitmap.Height; y++)
+                for (int x = 0; x < previewBitmap.Width; x++)
                     if (previewBitmap.GetPixel(x, y).GetBrightness() >= 0.5f)
-                        bufferSmall[(y * 320 + x) / 8] |= (byte)(0x80 >> (x % 8));
+                        bufferSmall[(y * previewBitmap.Width + x) / 8] |= (byte)(0x80 >> (x % 8));
             toolControl.Refresh();
             DeviceCommand("I" + BitConverter.ToString(bufferSmall).Replace("-", ""));
         }
